@@ -93,12 +93,12 @@ public class BattleScreenMgt : MonoBehaviour {
         ItemHolder = GameObject.Find("Item_Buttons").GetComponent<TweenScale>();
 
         RetryWindow = GameObject.Find("RetryWindow");
-        RetryWindow.SetActive(false);
 
         // The RetryWindow children must appear in the order retry, then stage select. Their order
         // decides which button does what.
         EventDelegate.Add(RetryWindow.GetComponentsInChildren<UIButton>()[0].onClick, RetryStage);
         EventDelegate.Add(RetryWindow.GetComponentsInChildren<UIButton>()[1].onClick, GotoStageSelect);
+        RetryWindow.SetActive(false);
 
         Timer_Label = GameObject.Find("Timer_Indicator").GetComponent<UILabel>();
 

@@ -167,21 +167,21 @@ public class EnemyHolder : MonoBehaviour
       switch (KanjiLibrary.instance.CurrentJLPT)
       {
         case 5:
-          // The int Range max is exclusive, so Count-1 never picks the last entry. For a list of
-          // 10, indices 0..8 are drawn.
-          RandomKanji = KanjiLibrary.instance.DB5[UnityEngine.Random.Range(0,KanjiLibrary.instance.DB5.Count-1)];
+          // The int Range max is exclusive, so Count draws every entry. For a list of 10, indices
+          // 0..9 are drawn.
+          RandomKanji = KanjiLibrary.instance.DB5[UnityEngine.Random.Range(0,KanjiLibrary.instance.DB5.Count)];
           break;
         case 4:
-          RandomKanji = KanjiLibrary.instance.DB4[UnityEngine.Random.Range(0,KanjiLibrary.instance.DB4.Count-1)];
+          RandomKanji = KanjiLibrary.instance.DB4[UnityEngine.Random.Range(0,KanjiLibrary.instance.DB4.Count)];
           break;
         case 3:
-          RandomKanji = KanjiLibrary.instance.DB3[UnityEngine.Random.Range(0,KanjiLibrary.instance.DB3.Count-1)];
+          RandomKanji = KanjiLibrary.instance.DB3[UnityEngine.Random.Range(0,KanjiLibrary.instance.DB3.Count)];
           break;
         case 2:
-          RandomKanji = KanjiLibrary.instance.DB2[UnityEngine.Random.Range(0,KanjiLibrary.instance.DB2.Count-1)];
+          RandomKanji = KanjiLibrary.instance.DB2[UnityEngine.Random.Range(0,KanjiLibrary.instance.DB2.Count)];
           break;
         case 1:
-          RandomKanji = KanjiLibrary.instance.DB1[UnityEngine.Random.Range(0,KanjiLibrary.instance.DB1.Count-1)];
+          RandomKanji = KanjiLibrary.instance.DB1[UnityEngine.Random.Range(0,KanjiLibrary.instance.DB1.Count)];
           break;
       }
 
@@ -215,9 +215,8 @@ public class EnemyHolder : MonoBehaviour
       // IndexOf maps the n-th wrong label to the n-th distractor, so each wrong label gets a
       // different kanji.
       var TempKanji = TempEncounteredKanji[WrongLabels.IndexOf(WL)];
-      // As above, Count-1 with exclusive Range skips the last converted meaning. A single-meaning
-      // kanji still gets index 0.
-      WL.text = KanjiLibrary.EncolorBB(TempKanji, TempKanji.ConvertedMeaning[UnityEngine.Random.Range(0,TempKanji.ConvertedMeaning.Count-1)], false);
+      // As above, Count with exclusive Range can draw every converted meaning.
+      WL.text = KanjiLibrary.EncolorBB(TempKanji, TempKanji.ConvertedMeaning[UnityEngine.Random.Range(0,TempKanji.ConvertedMeaning.Count)], false);
     }
 
     ThisEnemyKanji = CorrectEnemyKanji;

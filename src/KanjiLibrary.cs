@@ -173,11 +173,10 @@ public class KanjiLibrary : MonoBehaviour {
 					lines_meaning.AddRange (tmp.Extras.Split (';'));
 				}
 
-				// The entries are joined with ';'. The check compares values, so an earlier entry
-				// equal to the last one gets no separator. With nouns "a;b" and verbs "a", the
-				// result is "ab;a".
-				foreach (string s2 in lines_meaning) {
-					if (lines_meaning.Last () != s2) {
+				// The entries are joined with ';', one between each entry and the next. With nouns
+				// "a;b" and verbs "a", the result is "a;b;a".
+				for (int m = 0; m < lines_meaning.Count; m++) { string s2 = lines_meaning [m];
+					if (m != lines_meaning.Count - 1) {
 						tmp.Meaning = tmp.Meaning + s2 + ";";
 					} else {
 						tmp.Meaning += s2;

@@ -122,10 +122,9 @@ public class LearnedBox : MonoBehaviour {
 						ListMeanings.Add(subm.Trim());
 					}
 					if(!string.IsNullOrEmpty(thisKanjiData.Concise)){
-						foreach(string enMean in ListMeanings){
-							// This compares by value against the last meaning, so a duplicate of
-							// the last meaning earlier in the list also loses its separator.
-							if(enMean!=ListMeanings.Last()){
+						for(int m = 0; m < ListMeanings.Count; m++){ string enMean = ListMeanings[m];
+							// Every meaning but the last is followed by a separator.
+							if(m != ListMeanings.Count - 1){
 								KanjiString = KanjiString + KanjiLibrary.EncolorBB(thisKanjiData,enMean,true) + "; ";
 							}else{
 								KanjiString = KanjiString + KanjiLibrary.EncolorBB(thisKanjiData,enMean,true);

@@ -81,6 +81,8 @@ public class StatScreenMgt : MonoBehaviour {
 			PlayerCharacter.KanjiExp = 0;
 		}
 		GlobalData.KanjiExp = PlayerCharacter.KanjiExp;//update global data kanji exp
+		GlobalData.SelectedClass = PlayerCharacter.name;
+		GlobalData.Level = PlayerCharacter.Level;
 		UI_Stats.Sel.PlayerCharacter = PlayerCharacter;
 
 		GlobalData.isBlind = PlayerPrefs.GetInt("isBlind");

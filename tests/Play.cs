@@ -1,0 +1,49 @@
+// Test helper: boots the game through the host as play/ does, in a fresh world and save folder.
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class Play : IDisposable {
+	protected readonly StringWriter Output = new StringWriter();
+	readonly string save = Path.Combine(Path.GetTempPath(), "kanji-tests-" + Guid.NewGuid().ToString("N"));
+
+	protected Play() {
+		ResetStatics(typeof(GlobalData), typeof(Audio_Mgt), typeof(KanjiLibrary), typeof(BattleScreenMgt), typeof(BattleUI), typeof(UI_Stats));
+		UnityEngine.Random.InitState(7);
+		Engine.Out = Output;
+		Host.Boot(save);
+	}
+
+	/// <summary>Each start of the game begins with the statics that a new process has.</summary>
+	static void ResetStatics(params Type[] types) {
+		foreach (Type t in types) {
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!f.IsLiteral) f.SetValue(null, f.FieldType.IsGenericType ? Activator.CreateInstance(f.FieldType) : f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+		}
+	}
+
+	/// <summary>Quits and starts the game again on the same save.</summary>
+	protected void Restart() {
+		Run("quit");
+		ResetStatics(typeof(GlobalData), typeof(Audio_Mgt), typeof(KanjiLibrary), typeof(BattleScreenMgt), typeof(BattleUI), typeof(UI_Stats));
+		Host.Boot(save);
+	}
+
+	protected string Run(params string[] commands) {
+		string last = "";
+		foreach (string c in commands) last = Host.Run(c);
+		return last;
+	}
+
+	protected static T Find<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }
+	protected static string Text(string name) { return Find<UILabel>(name).text; }
+
+	public void Dispose() {
+		Assert.Empty(Engine.Errors);
+		if (Directory.Exists(save)) Directory.Delete(save, true);
+	}
+}
