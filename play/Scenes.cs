@@ -221,7 +221,8 @@ public static class Scenes {
 		box.Btn3 = Button("Tab_N3", go, box.OpenJLPT3List, "N3");
 		box.Btn2 = Button("Tab_N2", go, box.OpenJLPT2List, "N2");
 		box.Btn1 = Button("Tab_N1", go, box.OpenJLPT1List, "N1");
-		box.OpenJLPT5List();
+		foreach (UILabel list in new[] { box.KanjiList4, box.KanjiList3, box.KanjiList2, box.KanjiList }) list.gameObject.SetActive(false);
+		box.Btn5.isEnabled = false;
 		box.SliderInstance = Add<UISlider>("Kanji_Slider", go);
 		UIEventTrigger scroll = Add<UIEventTrigger>("Kanji_Scroll", go);
 		scroll.onPress.Add(new EventDelegate(box.StartDragScroll));

@@ -39,6 +39,25 @@ public abstract class Play : IDisposable {
 		return last;
 	}
 
+	/// <summary>A new game with the class, on the stat screen.</summary>
+	protected void NewGame(string fighter) { Run("click Start", "click Choose_" + fighter); }
+
+	/// <summary>A new game with the class, in the stage, its review sheet shown.</summary>
+	protected BattleScreenMgt Stage(string fighter, int stage) {
+		NewGame(fighter);
+		Run("click Stage_Select", "click stage" + stage);
+		return BattleScreenMgt.instance;
+	}
+
+	/// <summary>Selects the first enemy still standing and picks its right or a wrong meaning.</summary>
+	protected EnemyHolder Answer(bool right) {
+		EnemyHolder h = System.Array.Find(BattleScreenMgt.instance.EnemyHolders, x => x.EnemyEntity != null);
+		Run("click " + h.name);
+		UILabel pick = right ? h.CorrectLabel : System.Array.Find(h.MeaningLabels, l => l != h.CorrectLabel);
+		Run("click " + pick.name, "wait 0.6");
+		return h;
+	}
+
 	protected static T Find<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }
 	protected static string Text(string name) { return Find<UILabel>(name).text; }
 
