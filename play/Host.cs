@@ -59,12 +59,12 @@ public static class Host {
 		return "";
 	}
 
-	/// <summary>One frame; when it loads a scene, the new scene's first frames run too (those that its
-	/// Start activates start on the second), as they would be drawn before a player can act.</summary>
+	/// <summary>One frame; when it loads a scene, the new scene's first frames run too (what its Start
+	/// activates starts on the next one), as they would be drawn before a player can act.</summary>
 	static void Frame() {
 		string scene = Application.loadedLevelName;
 		Engine.Frame();
-		if (Application.loadedLevelName != scene) { Engine.Frame(); Engine.Frame(); }
+		for (int i = 0; i < 3 && Application.loadedLevelName != scene; i++) Engine.Frame();
 	}
 
 	/// <summary>Presses NAME, moves the mouse by dy for one frame and releases.</summary>
