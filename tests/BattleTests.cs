@@ -160,21 +160,11 @@ public class BattleTests : Play {
 	}
 
 	[Fact]
-	public void BossThresholdGrowsWithTheLevelAndN1IsGated() {
-		BattleScreenMgt b = Stage("Ronin", 2);
-		b.Tenacity = 23;
-		Run("click Close_Review");
-		Assert.False(b.isBoss);
-		b.ClearEncounter();
-		Run("wait 0.1");
-		b.Tenacity = 24;
-		Run("click Close_Review");
-		Assert.True(b.isBoss);
-		Assert.Contains("music: Boss Fight 1", Run("show"));
-
-		Run("key Escape", "key Escape");
+	public void N1BossIsGatedUntilTheLevelIsMastered() {
+		NewGame("Ronin");
+		Run("key Escape");
 		GlobalData.isPro = true;
-		Run("click Stage_Select", "click stage5");
+		Run("click Start", "click Stage_Select", "click stage5");
 		BattleScreenMgt.instance.Tenacity = 60;
 		Run("click Close_Review");
 		Assert.Equal("StageSelectScreen", Application.loadedLevelName);

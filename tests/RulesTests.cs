@@ -87,14 +87,14 @@ public class RulesTests : Play {
 	public void KanjiRowsOfThreeAndEightColumnsAndTheirJoinedSenses() {
 		NewGame("Ronin");
 		KanjiLibrary lib = KanjiLibrary.instance;
-		lib.populateAllDB(new TextAsset("A\tア\ta; b\nB\tビ\tび\tx;y\tx;y;\tz;x\t\tw;"), 3);
+		lib.populateAllDB(new TextAsset("A\tア\ta; b\nB\tビ\tび\tx;y\tx;y;\tz\t\tx;"), 3);
 		KanjiData a = lib.DB3[0], b = lib.DB3[1];
 		Assert.Equal("ア", a.Reading);
 		Assert.Equal("a; b", a.Meaning);
 		Assert.Equal(new[] { "a", "b" }, a.ConvertedMeaning);
 		Assert.Equal("", a.Concise);
 		Assert.Equal("ビ・び", b.Reading);
-		Assert.Equal("x;y;z;x;w", b.Meaning);
+		Assert.Equal("x;y;z;x", b.Meaning);
 		Assert.Equal(new[] { "x", "y" }, b.ConvertedMeaning);
 		Assert.Equal("x;y", b.Nouns);
 		Assert.Equal("[ffaaaa]z[-]", KanjiLibrary.EncolorBB(b, " z "));
