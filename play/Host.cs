@@ -111,13 +111,17 @@ public static class Host {
 		foreach (GameObject go in Engine.SceneObjects) {
 			if (!go.activeInHierarchy) continue;
 			UIButton button = go.GetComponent<UIButton>();
+			UILabel label = go.GetComponent<UILabel>();
+			UISprite sprite = go.GetComponent<UISprite>();
+			UISlider slider = go.GetComponent<UISlider>();
+			UITextList list = go.GetComponent<UITextList>();
 			Transform parent = go.transform.parent;
 			bool caption = parent != null && go.name == parent.name + "_Label";
 			if (button != null) sb.Append("[" + go.name + "]" + Caption(button) + (Enabled(button) ? "" : " (off)") + "\n");
-			else if (go.GetComponent<UILabel>() != null && !caption && Clean(go.GetComponent<UILabel>().text) != "") sb.Append(go.name + ": " + Clean(go.GetComponent<UILabel>().text) + "\n");
-			if (go.GetComponent<UISprite>() != null) sb.Append(go.name + ": " + (go.GetComponent<UISprite>().fillAmount * 100).ToString("0", CultureInfo.InvariantCulture) + "%\n");
-			if (go.GetComponent<UISlider>() != null) sb.Append(go.name + ": " + go.GetComponent<UISlider>().value.ToString("0.00", CultureInfo.InvariantCulture) + "\n");
-			if (go.GetComponent<UITextList>() != null) foreach (string p in go.GetComponent<UITextList>().paragraphs) if (Clean(p) != "") sb.Append("    " + Clean(p) + "\n");
+			else if (label != null && !caption && Clean(label.text) != "") sb.Append(go.name + ": " + Clean(label.text) + "\n");
+			if (sprite != null) sb.Append(go.name + ": " + (sprite.fillAmount * 100).ToString("0", CultureInfo.InvariantCulture) + "%\n");
+			if (slider != null) sb.Append(go.name + ": " + slider.value.ToString("0.00", CultureInfo.InvariantCulture) + "\n");
+			if (list != null) foreach (string p in list.paragraphs) if (Clean(p) != "") sb.Append("    " + Clean(p) + "\n");
 			UIWidget image = go.GetComponent<UITexture>() ?? (UIWidget)go.GetComponent<UI2DSprite>();
 			if (image != null) sb.Append("image " + go.name + (image.color.r < 1 ? " (greyed)" : "") + "\n");
 			if (go.GetComponent<Camera>() != null) sb.Append("camera " + go.name + "\n");

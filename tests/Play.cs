@@ -11,25 +11,26 @@ public abstract class Play : IDisposable {
 	protected readonly StringWriter Output = new StringWriter();
 	readonly string save = Path.Combine(Path.GetTempPath(), "kanji-tests-" + Guid.NewGuid().ToString("N"));
 
+	static readonly Type[] Singletons = { typeof(GlobalData), typeof(Audio_Mgt), typeof(KanjiLibrary), typeof(BattleScreenMgt), typeof(BattleUI), typeof(UI_Stats) };
+
 	protected Play() {
-		ResetStatics(typeof(GlobalData), typeof(Audio_Mgt), typeof(KanjiLibrary), typeof(BattleScreenMgt), typeof(BattleUI), typeof(UI_Stats));
+		ResetStatics();
 		UnityEngine.Random.InitState(7);
 		Engine.Out = Output;
 		Host.Boot(save);
 	}
 
 	/// <summary>Each start of the game begins with the statics that a new process has.</summary>
-	static void ResetStatics(params Type[] types) {
-		foreach (Type t in types) {
+	static void ResetStatics() {
+		foreach (Type t in Singletons)
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (!f.IsLiteral) f.SetValue(null, f.FieldType.IsGenericType ? Activator.CreateInstance(f.FieldType) : f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-		}
+				if (!f.IsLiteral) f.SetValue(null, f.FieldType.IsGenericType || f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
 	}
 
 	/// <summary>Quits and starts the game again on the same save.</summary>
 	protected void Restart() {
 		Run("quit");
-		ResetStatics(typeof(GlobalData), typeof(Audio_Mgt), typeof(KanjiLibrary), typeof(BattleScreenMgt), typeof(BattleUI), typeof(UI_Stats));
+		ResetStatics();
 		Host.Boot(save);
 	}
 
