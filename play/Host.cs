@@ -34,10 +34,10 @@ public static class Host {
 		}
 	}
 
-	/// <summary>Clicks the active object NAME; nothing happens when its button or its collider is disabled.</summary>
+	/// <summary>Clicks the drawn object NAME; nothing happens when its button or its collider is disabled.</summary>
 	public static string Click(string name) {
 		GameObject go = GameObject.Find(name);
-		if (go == null) return "no active object " + name;
+		if (go == null || !Drawn(go)) return "no active object " + name;
 		UIButton button = go.GetComponent<UIButton>();
 		if (button == null) return name + " is not a button";
 		if (!Enabled(button)) return name + " is disabled";
@@ -70,7 +70,7 @@ public static class Host {
 	/// <summary>Presses NAME, moves the mouse by dy for one frame and releases.</summary>
 	public static string Drag(string name, float dy) {
 		GameObject go = GameObject.Find(name);
-		UIEventTrigger trigger = go == null ? null : go.GetComponent<UIEventTrigger>();
+		UIEventTrigger trigger = go == null || !Drawn(go) ? null : go.GetComponent<UIEventTrigger>();
 		if (trigger == null) return "nothing to drag at " + name;
 		EventDelegate.Execute(trigger.onPress);
 		Engine.MouseY = dy;
@@ -79,6 +79,14 @@ public static class Host {
 		EventDelegate.Execute(trigger.onRelease);
 		Frame();
 		return "";
+	}
+
+	/// <summary>False when the object or a parent is scaled to zero: NGUI draws nothing there and its
+	/// collider has no size to click.</summary>
+	static bool Drawn(GameObject go) {
+		for (Transform t = go.transform; t != null; t = t.parent)
+			if (t.localScale.x == 0f || t.localScale.y == 0f) return false;
+		return true;
 	}
 
 	static bool Enabled(UIButton button) {
@@ -97,7 +105,7 @@ public static class Host {
 		return Regex.Replace(text, @"\[([0-9a-fA-F]{6}|-|/?sub|/?b)\]", "").Replace("\r", "").Trim().Replace("\n", "\n    ");
 	}
 
-	/// <summary>The screen: the scene, the music, then every active widget in scene order.</summary>
+	/// <summary>The screen: the scene, the music, then every drawn widget in scene order.</summary>
 	public static string Show() {
 		StringBuilder sb = new StringBuilder("== " + Application.loadedLevelName + " ==\n");
 		if (Audio_Mgt.instance != null) {
@@ -109,7 +117,7 @@ public static class Host {
 			sfx.OneShots.Clear();
 		}
 		foreach (GameObject go in Engine.SceneObjects) {
-			if (!go.activeInHierarchy) continue;
+			if (!go.activeInHierarchy || !Drawn(go)) continue;
 			UIButton button = go.GetComponent<UIButton>();
 			UILabel label = go.GetComponent<UILabel>();
 			UISprite sprite = go.GetComponent<UISprite>();

@@ -279,9 +279,10 @@ public static class Scenes {
 
 		FX("PEntity_Handler", null, true);
 		GameObject items = Obj("Item_Buttons");
-		Tween<TweenScale>(items, 0.3f);
+		// The item and ability buttons, like the enemy slots, start at their tween's scale 0 until a fight.
+		Tween<TweenScale>(items, 0.3f).transform.localScale = Vector3.zero;
 		foreach (string item in Items) Button(item, items, null, "0");
-		Tween<TweenScale>(Button("Abl_Btn", null, null, "Ability").gameObject, 0.3f);
+		Tween<TweenScale>(Button("Abl_Btn", null, null, "Ability").gameObject, 0.3f).transform.localScale = Vector3.zero;
 
 		mgt.EnemyHolders = new[] { Holder(1, mgt), Holder(2, mgt), Holder(3, mgt) };
 
@@ -313,7 +314,7 @@ public static class Scenes {
 		foreach (ParticleSystem p in fx.GetComponentsInChildren<ParticleSystem>(true)) p.duration = 0.3f;
 		fx.Reading_Text = Label(name + "_Reading", fx.gameObject);
 		Tween<TweenAlpha>(fx.Reading_Text.gameObject, 0.5f);
-		Tween<TweenScale>(fx.Reading_Text.gameObject, 0.5f);
+		Tween<TweenScale>(fx.Reading_Text.gameObject, 0.5f).from = Vector3.one * 0.5f;
 		Tween<TweenPosition>(fx.Reading_Text.gameObject, 0.5f);
 		fx.DamageLabel = Label(name + "_Damage", fx.gameObject);
 		Tween<TweenAlpha>(fx.DamageLabel.gameObject, 0.5f);
@@ -327,6 +328,7 @@ public static class Scenes {
 		EnemyHolder h = Add<EnemyHolder>(name);
 		GameObject go = h.gameObject;
 		go.AddComponent<BoxCollider>().enabled = false;
+		go.transform.localScale = Vector3.zero;
 		Tween<TweenScale>(go, 0.3f).onFinished.Add(new EventDelegate(h.ShowKanjiBall));
 		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(() => mgt.SelectEnemyPosition(go)));
 		h.TweenIdle = Tween<TweenPosition>(Obj(name + "_Idle", go), 1f);

@@ -188,10 +188,12 @@ public class Ability : MonoBehaviour {
 		PEntity.ActiveAbilityButton.isEnabled = true;
 	}
 	/// <summary>
-	/// Setting the cooldown to 0 ends the running checker loop on its next tick, and that
-	/// re-enables the button.
+	/// Ends the boosts as the end of the duration does. Setting the cooldown to 0 ends the running
+	/// checker loop on its next tick, and that re-enables the button.
 	/// </summary>
 	public void StopAbility(){
+		// Fetched here too, since a stage's start stops the ability before Start has run.
+		transform.parent.GetComponent<PlayerEntity> ().ResetStats (false);
 		PSystem.Stop ();
 		PSystem.Clear ();
 		CurrentDuration = 0;

@@ -288,8 +288,8 @@ public class EnemyHolder : MonoBehaviour
   /// </summary>
   public void TriggerPlayerAttackJade() 
   {
-    ResetExceptCorrect();
     string damagestuff = CorrectLabel.text;
+    ResetExceptCorrect();
     FXHandler_Ref.Trigger_FX("-" + damagestuff);
     ResetChoices(true);
     if (EnemyEntity.isBoss==false)

@@ -72,6 +72,7 @@ public class EquipBox : MonoBehaviour {
 		TempLvl = 0;
 		TempGold = 0;
 		PlayerCharacter.SaveData();
+		PlayerCharacter.CheckItemPrices();
 		UpdateEquipDescription(TempTotalLvl.ToString());
 		SellBtn.isEnabled = false;
 	}
@@ -265,10 +266,11 @@ public class EquipBox : MonoBehaviour {
 			case "Armor":UpdateEquipDescription(PlayerCharacter.ArmorLvl.ToString());	break;										
 			case "Accessory":UpdateEquipDescription(PlayerCharacter.AccessoryLvl.ToString());	break;										
 		}
+		ResetBox();
 	}
 	
 	/// <summary>
-	/// Drops the queue and shows the stored level. Buy is re-enabled only while below limitx.
+	/// Drops the queue and shows the stored level. Buy is on only while below limitx.
 	/// </summary>
 	public void ResetBox(){
 		SellBtn.isEnabled = false;
@@ -286,7 +288,7 @@ public class EquipBox : MonoBehaviour {
 				TempTotalLvl = PlayerCharacter.AccessoryLvl + TempLvl;
 				break;
 			}
-		if(TempTotalLvl < GlobalData.limitx) BuyBtn.isEnabled = true;
+		BuyBtn.isEnabled = TempTotalLvl < GlobalData.limitx;
 		UpdateEquipDescription(TempTotalLvl.ToString());
 	}
 }

@@ -533,7 +533,7 @@ public class PlayerEntity : BaseEntity
     /// Each shop button is enabled only with at least 100 gold and fewer than 5 of that item held.
     /// The cap is an exact check against 5.
     /// </summary>
-    private void CheckItemPrices()
+    public void CheckItemPrices()
     {
         if (Gold < 100 || LifeVial == 5)
         {

@@ -69,10 +69,6 @@ public class StatScreenMgt : MonoBehaviour {
 			Class_Lbl.text =   PlayerCharacter.name;
 		}
 
-		foreach(EquipBox box in EquipBoxes){
-			box.InitializeEquipBox(PlayerCharacter);
-		}
-
 		if(GlobalData.KanjiScores!=null){
 			// Kanji EXP is the number of kanji with a score of at least 5, and it is recomputed on
 			// each visit, not accumulated.
@@ -126,6 +122,11 @@ public class StatScreenMgt : MonoBehaviour {
 		   PlayerPrefs.GetInt("N5BD")>=9 && PlayerPrefs.GetInt("N4BD")>=9 && PlayerPrefs.GetInt("N3BD")>=9 &&
 		   PlayerPrefs.GetInt("N2BD")>=9 && PlayerPrefs.GetInt("N1BD")>=9){
 			GlobalData.limitx = 200;
+		}
+
+		// The boxes are set up once the cap is known, since Buy is on only below it.
+		foreach(EquipBox box in EquipBoxes){
+			box.InitializeEquipBox(PlayerCharacter);
 		}
 
 		if(!GlobalData.isPro){

@@ -203,6 +203,10 @@ public class BattleTests : Play {
 		Run("key Escape", "click Start", "click Stage_Select", "click stage1");
 		BattleScreenMgt b = BattleScreenMgt.instance;
 		PlayerEntity p = b.PlayerCharacter;
+		Assert.Equal("no active object LifeVial_Btn", Run("click LifeVial_Btn"));
+		Run("click Close_Review");
+		p.Evasion = 1;
+		p.ResetStats(false);
 		p.ComputedHitpoints = 20;
 		Run("click LifeVial_Btn", "wait 2.5");
 		Assert.InRange(p.ComputedHitpoints, 68f, 72f);
@@ -210,12 +214,15 @@ public class BattleTests : Play {
 		Run("wait 3");
 		Assert.Equal(100f, p.ComputedHitpoints);
 
-		Run("click Close_Review", "click Enemy1", "click GlideScope_Btn");
+		Run("click Enemy1", "click GlideScope_Btn");
 		EnemyHolder h = b.EnemyHolders[0];
 		Assert.Equal(KanjiLibrary.instance.CurrentKanjiGroup[0].Kanji, h.KanjiLabel.text);
 		Assert.Null(GameObject.Find("Enemy1_Choices"));
-		Run("click Enemy1", "click JadeStone_Btn");
+		Run("click Enemy1");
+		string meaning = h.CorrectLabel.text;
+		Run("click JadeStone_Btn");
 		Assert.Null(h.EnemyEntity);
+		Assert.Equal("-" + meaning, Text("Enemy1_FX_Reading"));
 		Assert.Equal("0", Text("JadeStone_Btn_Label"));
 
 		float hp = p.ComputedHitpoints;

@@ -7,6 +7,7 @@ public class StatScreenTests : Play {
 		NewGame("Ronin");
 		PlayerPrefs.SetInt("N5BD", 12);
 		PlayerPrefs.SetInt("N4BD", 2);
+		PlayerPrefs.SetString("PlayerKanjis5", "日5,月4");
 		Run("key Escape", "click Start");
 		Assert.Equal("Ronin", Text("Class_Lbl"));
 		Assert.Equal("50", Text("Gold_Lbl"));
@@ -15,7 +16,7 @@ public class StatScreenTests : Play {
 		Assert.Equal("3 (Block 5%)", Text("Stat_Def"));
 		Assert.Equal("5.0%", Text("Stat_Eva"));
 		Assert.Equal("10.0% (x2.5)", Text("Stat_Crit"));
-		Assert.Equal("0", Text("Stat_KanjiExp"));
+		Assert.Equal("1", Text("Stat_KanjiExp"));
 		Assert.Equal("9", Text("N5BossTrophy"));
 		Assert.Equal("2", Text("N4BossTrophy"));
 		Assert.Equal(50, GlobalData.limitx);
@@ -89,12 +90,17 @@ public class StatScreenTests : Play {
 		Run("click Weapon_Sell");
 		Assert.True(Find<UIButton>("Weapon_Buy").isEnabled);
 		Assert.Equal(49 * 50 + "", Text("Weapon_Price"));
+
+		PlayerPrefs.SetInt("WeaponLvl", 50);
+		Run("key Escape", "click Start");
+		Assert.False(Find<UIButton>("Weapon_Buy").isEnabled);
+		Assert.True(Find<UIButton>("Armor_Buy").isEnabled);
 	}
 
 	[Fact]
 	public void ItemShopSellsForAHundredUpToFive() {
 		NewGame("Shinobi");
-		PlayerPrefs.SetInt("Gold", 250);
+		PlayerPrefs.SetInt("Gold", 350);
 		PlayerPrefs.SetInt("JadeStone", 4);
 		Run("key Escape", "click Start");
 		Assert.True(Find<UIButton>("LifeVial_Btn").isEnabled);
@@ -103,6 +109,8 @@ public class StatScreenTests : Play {
 		Assert.False(Find<UIButton>("JadeStone_Btn").isEnabled);
 		Run("click LifeVial_Btn");
 		Assert.Equal("1", Text("LifeVial_Btn_Label"));
+		Assert.True(Find<UIButton>("LifeVial_Btn").isEnabled);
+		Run("click Weapon_Buy", "click Weapon_Confirm");
 		Assert.Equal("50", Text("Gold_Lbl"));
 		Assert.False(Find<UIButton>("LifeVial_Btn").isEnabled);
 		Assert.False(Find<UIButton>("TeleTalism_Btn").isEnabled);

@@ -7,7 +7,8 @@ public class SystemsTests : Play {
 	public void ActiveAbilityBuffsForItsDurationThenCoolsDown() {
 		BattleScreenMgt b = Stage("Ronin", 1);
 		PlayerEntity p = b.PlayerCharacter;
-		Run("click Abl_Btn");
+		Assert.DoesNotContain("Abl_Btn", Run("show"));
+		Run("click Close_Review", "click Abl_Btn");
 		Assert.Contains("sounds: se_abilityronin", Run("show"));
 		Assert.True(p.ActiveAbl.PSystem.isPlaying && p.ActiveAbl.PSystem.GetComponentsInChildren<ParticleSystem>()[1].isPlaying);
 		Assert.False(Find<UIButton>("Abl_Btn").isEnabled);
@@ -21,6 +22,15 @@ public class SystemsTests : Play {
 		Assert.False(Find<UIButton>("Abl_Btn").isEnabled);
 		Run("wait 0.5");
 		Assert.True(Find<UIButton>("Abl_Btn").isEnabled);
+
+		// A fight that ends inside the duration ends the boosts with it.
+		Run("click Abl_Btn");
+		foreach (EnemyHolder h in b.EnemyHolders) if (h.EnemyEntity != null) h.EnemyEntity.ComputedHitpoints = 1;
+		while (b.EnemyHolders.Any(h => h.EnemyEntity != null)) Answer(true);
+		Run("wait 2.1");
+		Assert.Equal(12f, p.ComputedDamage);
+		Assert.Equal(3f, p.ComputedDefense);
+		Assert.Equal("no active object Abl_Btn", Run("click Abl_Btn"));
 	}
 
 	[Fact]
