@@ -261,11 +261,6 @@ public class EquipBox : MonoBehaviour {
 	/// </summary>
 	public void InitializeEquipBox(PlayerEntity PEntity){
 		PlayerCharacter = PEntity;
-		switch(BoxType){
-			case "Weapon":UpdateEquipDescription(PlayerCharacter.WeaponLvl.ToString());	break;										
-			case "Armor":UpdateEquipDescription(PlayerCharacter.ArmorLvl.ToString());	break;										
-			case "Accessory":UpdateEquipDescription(PlayerCharacter.AccessoryLvl.ToString());	break;										
-		}
 		ResetBox();
 	}
 	
