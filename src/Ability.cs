@@ -57,7 +57,8 @@ public class Ability : MonoBehaviour {
 	}
 	void UpdateKannushiPassive(){
 		// Each call clears at most one non-empty wrong label and disables its collider. It stops
-		// at the first empty label, so repeated calls keep removing options one at a time.
+		// at the first empty label, so once one is cleared, the calls of later frames remove no
+		// more: one wrong option goes per question.
 		if (PEntity.HPPercentile <= 0.5f && BattleScreenMgt.instance.CurrentlySelectedEnemy != null) {
 			foreach (UILabel uil in BattleScreenMgt.instance.CurrentlySelectedEnemy.MeaningLabels) {
 				if (uil.text != string.Empty) {

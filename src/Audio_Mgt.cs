@@ -34,10 +34,11 @@ public class Audio_Mgt : MonoBehaviour {
 		}
 
 	public void PlayBGM(string BGM_Name){
-		// Stops a running fade, which would otherwise keep lowering the volume of the new clip.
-		if(Fader != null){StopCoroutine(Fader);}
-		// If the requested track is already loaded, it keeps playing instead of restarting.
-		if(BGM_Source.clip == null || BGM_Source.clip.name != BGM_Name){
+		// Stops a running fade, which would otherwise keep lowering the volume of the new clip, and
+		// brings the volume back.
+		if(Fader != null){StopCoroutine(Fader); Fader = null; BGM_Source.volume = 0.7f;}
+		// If the requested track is already playing, it keeps playing instead of restarting.
+		if(BGM_Source.clip == null || BGM_Source.clip.name != BGM_Name || !BGM_Source.isPlaying){
 			BGM_Source.clip = Clip_Database.Find(C => C.name == BGM_Name);
 			BGM_Source.volume = 0.7f;
 			BGM_Source.Play();

@@ -29,7 +29,7 @@ public class EnemyEntity : BaseEntity {
 					RandomChance = Random.Range (0, 100);
 					bool isCrit = false;
 
-					if(RandomChance <= (ComputedCritChance * 100)){
+					if(RandomChance < (ComputedCritChance * 100)){
 						// A crit multiplies damage by 2 + CritDamage. With 10 damage and
 						// CritDamage 0.5, the hit deals 25.
 						computeDMG *= (2.0f + ComputedCritDamage);

@@ -291,13 +291,14 @@ public class EnemyHolder : MonoBehaviour
     string damagestuff = CorrectLabel.text;
     ResetExceptCorrect();
     FXHandler_Ref.Trigger_FX("-" + damagestuff);
-    ResetChoices(true);
     if (EnemyEntity.isBoss==false)
     {
       EnemyEntity.ComputedHitpoints = 0;
     }
     if (EnemyEntity.ComputedHitpoints > 0) 
     {
+      // Only a new question clears the shown answer and makes the choices clickable again.
+      ResetChoices(true);
       string kanji = string.Empty;
       // When the pool is empty, it is refilled from the group minus kanji currently shown, so two
       // slots never share a kanji.

@@ -113,8 +113,8 @@ public class KanjiLibrary : MonoBehaviour {
 		}
 		List<string> lines = new List<string>(v.text.Split('\n'));
 		// Once 808 or more level-1 kanji have a saved score of 5 or more, the extra table is added
-		// to whichever level is being loaded, not only level 1.
-		if (GlobalData.PerStageScore ["JLPT1"] >= 808) {
+		// to level 1.
+		if (i == 1 && GlobalData.PerStageScore ["JLPT1"] >= 808) {
 			lines.AddRange (JINMEIYOUDB.text.Split ('\n'));
 		}
 

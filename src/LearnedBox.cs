@@ -95,7 +95,8 @@ public class LearnedBox : MonoBehaviour {
 				break;
 			}
 			// Only scored kanji at this level are listed. A score without a matching library entry
-			// still adds its heading but gets no meanings, readings or numbering.
+			// still adds its heading, closed on its own line, but gets no meanings, readings or
+			// numbering.
 			Masterscores.AddRange (GlobalData.KanjiScores.FindAll(u=>u.KLevel == levs));
 			foreach (KanjiScore KScore in Masterscores) {
 				thisKanjiData = null;
@@ -115,6 +116,7 @@ public class LearnedBox : MonoBehaviour {
 				KanjiString = KanjiString + "[/sub]\r\n[sub]Meanings: ";
 
 				if(thisKanjiData==null){
+					KanjiString = KanjiString + "[/sub]\n\r";
 				}else{
 					SubMeanings = thisKanjiData.Meaning.Split(new[]{';'});
 					List<string> ListMeanings = new List<string>();

@@ -357,7 +357,7 @@ public class PlayerEntity : BaseEntity
 
                     bool Crit = false;
 
-                    if (AttackRoll <= ComputedCritChance * 100)
+                    if (AttackRoll < ComputedCritChance * 100)
                     {
                         // A crit multiplies damage by 2 plus the crit bonus. For example, 10
                         // damage with ComputedCritDamage 0.1 becomes 21, before defense is
@@ -520,7 +520,7 @@ public class PlayerEntity : BaseEntity
         {
             ComputedHitpoints += 20f * Time.deltaTime;
             Duration -= Time.deltaTime;
-            yield return new WaitForSeconds(Time.deltaTime);
+            yield return null;
 
             if (BattleScreenMgt.instance.isGameOver == true)
             {

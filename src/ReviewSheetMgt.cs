@@ -116,6 +116,8 @@ public class ReviewSheetMgt : MonoBehaviour
             var STR_BreakList = new List<string>();
             if (!String.IsNullOrEmpty(KD.Concise))
             {
+                // This kanji's senses start here; any ';' before belongs to an earlier kanji.
+                var MeaningStart = TempStr.Length;
                 var ConciseArr = KD.Concise.Split(';');
                 foreach (var Conc in ConciseArr)
                 {
@@ -213,10 +215,12 @@ public class ReviewSheetMgt : MonoBehaviour
                         TempStr += "[-]";
                     }
                 }
-                // Drops the last ';' of the list. If no word-class entry matched, this hits the
-                // ';' in the "[sub]"-free text or throws when none exists, since LastIndexOf
-                // returns -1.
-                TempStr = TempStr.Remove(TempStr.LastIndexOf(';'), 1);
+                // Drops the last ';' of the list. If no word-class entry matched, the list has
+                // none, and nothing is dropped.
+                if (TempStr.LastIndexOf(';') >= MeaningStart)
+                {
+                    TempStr = TempStr.Remove(TempStr.LastIndexOf(';'), 1);
+                }
             }
             else
             {

@@ -41,6 +41,10 @@ public class BattleTests : Play {
 		string review = Text("Review_Text");
 		foreach (string k in batch) Assert.Contains(k + " : [sub]", review);
 		Assert.Contains("休 : [sub][ffffaa][/sub][b]rest[/b][sub]; [-][ffaaaa][/sub][b]rest[/b][sub]; [-][ffffaa]holiday; [-]", new ReviewProbe("休").Text);
+		// A kanji with a concise sense but no word-class senses takes no ';' from another kanji.
+		KanjiLibrary.instance.populateAllDB(new TextAsset("A\tア\tあ\ta\ta;a2\t\t\t\nB\tイ\tい\tb\tb;b2\t\t\t\nC\tウ\tう\tc\tc;c2\t\t\t\nD\tエ\tえ\td\td;d2\t\t\t\nE\tオ\tお\te\t\t\t\t"), 5);
+		b.ReviewSheetMgt.PopulateNewBatch();
+		Assert.Equal(4, b.ReviewSheetMgt.ReviewLabel.text.Count(c => c == ';'));
 		Assert.Equal("45", Text("Timer_Indicator"));
 		Transform cam = GameObject.Find("Main Camera").transform;
 		Run("wait 10");
@@ -223,6 +227,7 @@ public class BattleTests : Play {
 		Run("click JadeStone_Btn");
 		Assert.Null(h.EnemyEntity);
 		Assert.Equal("-" + meaning, Text("Enemy1_FX_Reading"));
+		Assert.Equal(meaning, Text("Enemy1_Answer"));
 		Assert.Equal("0", Text("JadeStone_Btn_Label"));
 
 		float hp = p.ComputedHitpoints;

@@ -52,7 +52,7 @@ public class SystemsTests : Play {
 		Run("click Close_Review", "click Enemy1");
 		EnemyHolder h = b.EnemyHolders[0];
 		b.PlayerCharacter.ComputedHitpoints = 50;
-		Run("wait 0.05");
+		Run("wait 0.2");
 		Assert.Equal(3, h.MeaningLabels.Count(l => l.text != ""));
 		Assert.NotEqual("", h.CorrectLabel.text);
 	}
