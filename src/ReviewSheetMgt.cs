@@ -217,9 +217,10 @@ public class ReviewSheetMgt : MonoBehaviour
                 }
                 // Drops the last ';' of the list. If no word-class entry matched, the list has
                 // none, and nothing is dropped.
-                if (TempStr.LastIndexOf(';') >= MeaningStart)
+                var LastSeparator = TempStr.LastIndexOf(';');
+                if (LastSeparator >= MeaningStart)
                 {
-                    TempStr = TempStr.Remove(TempStr.LastIndexOf(';'), 1);
+                    TempStr = TempStr.Remove(LastSeparator, 1);
                 }
             }
             else
