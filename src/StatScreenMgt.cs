@@ -79,7 +79,7 @@ public class StatScreenMgt : MonoBehaviour {
 		GlobalData.KanjiExp = PlayerCharacter.KanjiExp;//update global data kanji exp
 		GlobalData.SelectedClass = PlayerCharacter.name;
 		GlobalData.Level = PlayerCharacter.Level;
-		UI_Stats.Sel.PlayerCharacter = PlayerCharacter;
+		UI_Stats.instance.PlayerCharacter = PlayerCharacter;
 
 		GlobalData.isBlind = PlayerPrefs.GetInt("isBlind");
 		// isBlind must be loaded before DisplayKanji, because it decides whether readings are

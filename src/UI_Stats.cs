@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class UI_Stats : MonoBehaviour {
 
-	public static UI_Stats Sel;
+	public static UI_Stats instance;
 	public UILabel JobClass;
 	public UILabel EXP;
 	public UILabel HP;
@@ -18,7 +18,7 @@ public class UI_Stats : MonoBehaviour {
 	public PlayerEntity PlayerCharacter;
 
 	void Awake(){
-		Sel = this;
+		instance = this;
 	}
 
 	void Start () {

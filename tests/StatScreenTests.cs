@@ -64,7 +64,7 @@ public class StatScreenTests : Play {
 		Assert.Null(GameObject.Find("Weapon_Price"));
 		Assert.False(Find<UIButton>("Weapon_Sell").isEnabled);
 
-		PlayerEntity samurai = UI_Stats.Sel.PlayerCharacter;
+		PlayerEntity samurai = UI_Stats.instance.PlayerCharacter;
 		samurai.Gold = 500;
 		Run("click Armor_Buy", "click Armor_Buy", "click Armor_Confirm");
 		Assert.Equal(250, samurai.Gold);
@@ -81,7 +81,7 @@ public class StatScreenTests : Play {
 	[Fact]
 	public void BuyTurnsOffAtTheLevelCapAndComesBackOnSell() {
 		NewGame("Ronin");
-		UI_Stats.Sel.PlayerCharacter.WeaponLvl = 48;
+		UI_Stats.instance.PlayerCharacter.WeaponLvl = 48;
 		Run("click Weapon_Buy");
 		Assert.True(Find<UIButton>("Weapon_Buy").isEnabled);
 		Run("click Weapon_Buy");
