@@ -103,9 +103,9 @@ public class EquipBox : MonoBehaviour {
 		RecieptLabel.text = TempGold.ToString();
 		UpdateEquipDescription(TempTotalLvl.ToString());
 
-		// Reaching limitx disables Buy, which caps the queue.
-		if(TempTotalLvl >= GlobalData.limitx){
-			TempTotalLvl = GlobalData.limitx;
+		// Reaching LevelCap disables Buy, which caps the queue.
+		if(TempTotalLvl >= GlobalData.LevelCap){
+			TempTotalLvl = GlobalData.LevelCap;
 			BuyBtn.isEnabled = false;
 		}
 		SellBtn.isEnabled = true;
@@ -265,7 +265,7 @@ public class EquipBox : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Drops the queue and shows the stored level. Buy is on only while below limitx.
+	/// Drops the queue and shows the stored level. Buy is on only while below LevelCap.
 	/// </summary>
 	public void ResetBox(){
 		SellBtn.isEnabled = false;
@@ -283,7 +283,7 @@ public class EquipBox : MonoBehaviour {
 				TempTotalLvl = PlayerCharacter.AccessoryLvl + TempLvl;
 				break;
 			}
-		BuyBtn.isEnabled = TempTotalLvl < GlobalData.limitx;
+		BuyBtn.isEnabled = TempTotalLvl < GlobalData.LevelCap;
 		UpdateEquipDescription(TempTotalLvl.ToString());
 	}
 }

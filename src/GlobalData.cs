@@ -11,14 +11,14 @@ public class GlobalData {
 	public static string WeaponString, ArmorString, AccessoryString;
 	public static int isBlind;
 	public static int Gold;
-	public static int limitx;
+	public static int LevelCap;
 	public static int SelectedLevel;
 	
 	// pro
 	public static bool isPro;
 
 	/// <summary>
-	/// Restores new-game defaults. SelectedLevel 5 is the value stage1 maps to. isPro, limitx,
+	/// Restores new-game defaults. SelectedLevel 5 is the value stage1 maps to. isPro, LevelCap,
 	/// SelectedClass and the equipment strings keep their current values.
 	/// </summary>
 	public static void ResetAll(){

@@ -112,16 +112,16 @@ public class StatScreenMgt : MonoBehaviour {
 
 		// The cap is 50 by default, 100 once every boss has a record, and 200 once every boss
 		// count is at least 9. The later checks overwrite the earlier ones.
-		GlobalData.limitx = 50;
+		GlobalData.LevelCap = 50;
 		if(PlayerPrefs.HasKey("N5BD") && PlayerPrefs.HasKey("N4BD") && PlayerPrefs.HasKey("N3BD")
 		   && PlayerPrefs.HasKey("N2BD") && PlayerPrefs.HasKey("N1BD")){
-				GlobalData.limitx = 100;
+				GlobalData.LevelCap = 100;
 		}
 		if(PlayerPrefs.HasKey("N5BD") && PlayerPrefs.HasKey("N4BD") && PlayerPrefs.HasKey("N3BD")
 		   && PlayerPrefs.HasKey("N2BD") && PlayerPrefs.HasKey("N1BD") &&
 		   PlayerPrefs.GetInt("N5BD")>=9 && PlayerPrefs.GetInt("N4BD")>=9 && PlayerPrefs.GetInt("N3BD")>=9 &&
 		   PlayerPrefs.GetInt("N2BD")>=9 && PlayerPrefs.GetInt("N1BD")>=9){
-			GlobalData.limitx = 200;
+			GlobalData.LevelCap = 200;
 		}
 
 		// The boxes are set up once the cap is known, since Buy is on only below it.

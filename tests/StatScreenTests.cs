@@ -19,7 +19,7 @@ public class StatScreenTests : Play {
 		Assert.Equal("1", Text("Stat_KanjiExp"));
 		Assert.Equal("9", Text("N5BossTrophy"));
 		Assert.Equal("2", Text("N4BossTrophy"));
-		Assert.Equal(50, GlobalData.limitx);
+		Assert.Equal(50, GlobalData.LevelCap);
 		Assert.Contains("image N3Boss (greyed)", Run("show"));
 		Assert.Null(GameObject.Find("N3BossTrophy"));
 		Assert.False(Find<UIButton>("KanjiLister").isEnabled);
@@ -42,13 +42,13 @@ public class StatScreenTests : Play {
 		NewGame("Samurai");
 		foreach (string level in new[] { "N5BD", "N4BD", "N3BD", "N2BD" }) PlayerPrefs.SetInt(level, 9);
 		Run("key Escape", "click Start");
-		Assert.Equal(50, GlobalData.limitx);
+		Assert.Equal(50, GlobalData.LevelCap);
 		PlayerPrefs.SetInt("N1BD", 8);
 		Run("key Escape", "click Start");
-		Assert.Equal(100, GlobalData.limitx);
+		Assert.Equal(100, GlobalData.LevelCap);
 		PlayerPrefs.SetInt("N1BD", 9);
 		Run("key Escape", "click Start");
-		Assert.Equal(200, GlobalData.limitx);
+		Assert.Equal(200, GlobalData.LevelCap);
 	}
 
 	[Fact]
