@@ -15,7 +15,7 @@ public class FX_Handler : MonoBehaviour
     public UILabel Reading_Text;
     public TweenPosition positioner;
     public TweenScale scaler;
-    public TweenAlpha alpaca;
+    public TweenAlpha fader;
     public UILabel DamageLabel;
     [HideInInspector] public bool isPlaying = false;
     private String CurrentShowTime;
@@ -34,7 +34,7 @@ public class FX_Handler : MonoBehaviour
         {
             FX_Play.playOnAwake = false;
         }
-        alpaca = Reading_Text.GetComponent<TweenAlpha>();
+        fader = Reading_Text.GetComponent<TweenAlpha>();
         scaler = Reading_Text.GetComponent<TweenScale>();
         positioner = Reading_Text.GetComponent<TweenPosition>();
     }
@@ -53,16 +53,16 @@ public class FX_Handler : MonoBehaviour
         RoutineRef = StartCoroutine(StartTrigger_FX(ReadingStr));
     }
 
-    public void DisplayDamage(string v)
+    public void DisplayDamage(string DamageStr)
     {
-        StartCoroutine(DispDmg(v));
+        StartCoroutine(DispDmg(DamageStr));
     }
 
     /// <summary>
     /// Stops any running reading or FX routine so its text doesn't overlap the damage number.
     /// DispDmg itself isn't tracked and so can't be cancelled.
     /// </summary>
-    public IEnumerator DispDmg(string v)
+    public IEnumerator DispDmg(string DamageStr)
     {
         if (RoutineRef != null)
         {
@@ -70,7 +70,7 @@ public class FX_Handler : MonoBehaviour
         }
         DamageLabel.GetComponent<TweenAlpha>().ResetToBeginning();
         DamageLabel.GetComponent<TweenPosition>().ResetToBeginning();
-        DamageLabel.text = v;
+        DamageLabel.text = DamageStr;
         isPlaying = true;
         FX_Play.Play();
         // Reassigning startLifetime to itself is kept as is. It is a no-op in value.
@@ -88,7 +88,7 @@ public class FX_Handler : MonoBehaviour
         {
             StopCoroutine(RoutineRef);
         }
-        RoutineRef = StartCoroutine(Trigger_ReadingSteiner(ReadingStr));
+        RoutineRef = StartCoroutine(StartTrigger_ReadingFX(ReadingStr));
     }
     public void Trigger_ReadingFX2(string ReadingStr)
     {
@@ -96,10 +96,10 @@ public class FX_Handler : MonoBehaviour
         {
             StopCoroutine(RoutineRef);
         }
-        RoutineRef = StartCoroutine(Trigger_ReadingSteiner2(ReadingStr));
+        RoutineRef = StartCoroutine(StartTrigger_ReadingFX2(ReadingStr));
     }
 
-    public IEnumerator Trigger_ReadingSteiner(string ReadingStr)
+    public IEnumerator StartTrigger_ReadingFX(string ReadingStr)
     { 
         ResetTweens();
         isPlaying = true;
@@ -135,10 +135,10 @@ public class FX_Handler : MonoBehaviour
         isPlaying = false; 
     }
     /// <summary>
-    /// Same as Trigger_ReadingSteiner without the particle lead-in, so readings appear at once when
+    /// Same as StartTrigger_ReadingFX without the particle lead-in, so readings appear at once when
     /// an enemy is selected.
     /// </summary>
-    public IEnumerator Trigger_ReadingSteiner2(string ReadingStr)
+    public IEnumerator StartTrigger_ReadingFX2(string ReadingStr)
     { 
         ResetTweens();
         isPlaying = true;
@@ -188,13 +188,13 @@ public class FX_Handler : MonoBehaviour
             positioner.PlayForward();    
         }
         
-        if (alpaca != null)
+        if (fader != null)
         {
-            alpaca.PlayForward();    
+            fader.PlayForward();    
         }
-        // Reads alpaca.duration even when alpaca is null, which would throw despite the guard
+        // Reads fader.duration even when fader is null, which would throw despite the guard
         // above.
-        yield return new WaitForSeconds(alpaca.duration);
+        yield return new WaitForSeconds(fader.duration);
         Reading_Text.text = String.Empty;
         ResetTweens();
         isPlaying = false;
@@ -210,9 +210,9 @@ public class FX_Handler : MonoBehaviour
         {
             positioner.ResetToBeginning();    
         }
-        if (alpaca != null)
+        if (fader != null)
         {
-            alpaca.ResetToBeginning();    
+            fader.ResetToBeginning();    
         }
     }
 }
