@@ -369,7 +369,7 @@ public class BattleScreenMgt : MonoBehaviour {
     {
         foreach (EnemyHolder Enemy in EnemyHolders)
         {
-            Enemy.ClearEnemey();
+            Enemy.ClearEnemy();
         }
     }
 

@@ -269,7 +269,7 @@ public class EnemyHolder : MonoBehaviour
   /// Removes the entity and resets the slot visuals. The scale tween is rewound so the next spawn
   /// animates in from the start.
   /// </summary>
-  public void ClearEnemey()
+  public void ClearEnemy()
   {
     if (EnemyEntity != null)
     {
@@ -288,9 +288,9 @@ public class EnemyHolder : MonoBehaviour
   /// </summary>
   public void TriggerPlayerAttackJade() 
   {
-    string damagestuff = CorrectLabel.text;
+    string AnswerText = CorrectLabel.text;
     ResetExceptCorrect();
-    FXHandler_Ref.Trigger_FX("-" + damagestuff);
+    FXHandler_Ref.Trigger_FX("-" + AnswerText);
     if (EnemyEntity.isBoss==false)
     {
       EnemyEntity.ComputedHitpoints = 0;

@@ -128,7 +128,7 @@ public class PlayerEntity : BaseEntity
             // Events
             EventDelegate.Add(LifeVialButton.onClick, UseLifeVial);
             EventDelegate.Add(TeleTalismButton.onClick, UseTeleTalism);
-            EventDelegate.Add(GlideScopeButton.onClick, UseGlidedStone);
+            EventDelegate.Add(GlideScopeButton.onClick, UseGlidedScope);
             EventDelegate.Add(JadeStoneButton.onClick, UseJadeStone);
 
 
@@ -312,9 +312,9 @@ public class PlayerEntity : BaseEntity
     /// </summary>
     public string Attack(GameObject Target)
     {
-        EnemyEntity TargetChracter = Target.GetComponent<EnemyEntity>();
+        EnemyEntity TargetCharacter = Target.GetComponent<EnemyEntity>();
 
-        if (TargetChracter != null)
+        if (TargetCharacter != null)
         {
             int AttackRoll = Random.Range(0, 100);
 
@@ -336,13 +336,13 @@ public class PlayerEntity : BaseEntity
 
             // Blocked when the roll (0-99) is below block*100. For example, with ComputedBlock
             // 0.2, rolls 0-19 are blocked, a 20% chance.
-            if (AttackRoll - (TargetChracter.ComputedBlock * 100) >= 0f)
+            if (AttackRoll - (TargetCharacter.ComputedBlock * 100) >= 0f)
             {
                 AttackRoll = Random.Range(0, 100);
 
                 // Each weapon level lowers the target's effective evasion by 2 percentage points.
                 // For example, evasion 0.15 at WeaponLvl 3 gives a 9% chance to evade.
-                if (AttackRoll - ((TargetChracter.ComputedEvasion * 100) - (this.WeaponLvl *2)) >= 0f)
+                if (AttackRoll - ((TargetCharacter.ComputedEvasion * 100) - (this.WeaponLvl *2)) >= 0f)
                 {
                     // A landed Kannushi attack ends an active ability early by setting its
                     // duration to -1.
@@ -352,7 +352,7 @@ public class PlayerEntity : BaseEntity
                     
 
 
-                    float Damage = ComputedDamage;
+                    float DealtDamage = ComputedDamage;
                     AttackRoll = Random.Range(0, 100);
 
                     bool Crit = false;
@@ -362,34 +362,34 @@ public class PlayerEntity : BaseEntity
                         // A crit multiplies damage by 2 plus the crit bonus. For example, 10
                         // damage with ComputedCritDamage 0.1 becomes 21, before defense is
                         // subtracted.
-                        Damage *= (2f + ComputedCritDamage);
+                        DealtDamage *= (2f + ComputedCritDamage);
                         Crit = true;
                     }
 
-                    Damage -= TargetChracter.ComputedDefense;
+                    DealtDamage -= TargetCharacter.ComputedDefense;
 
 
                     // Low or negative results after defense are raised to a random 1-4. The int
                     // Random.Range excludes 5, so a hit never heals the target.
-                    if (Damage <= 5.0f)
+                    if (DealtDamage <= 5.0f)
                     {
-                        Damage = Mathf.Max(Damage, Random.Range(1, 5));
+                        DealtDamage = Mathf.Max(DealtDamage, Random.Range(1, 5));
                     }
 
-                    TargetChracter.ComputedHitpoints -= Damage;
+                    TargetCharacter.ComputedHitpoints -= DealtDamage;
 
                     // Lifesteal is a share of the dealt damage, clamped to between 0 and max HP.
-                    this.ComputedHitpoints += Damage * this.ComputedRecovery;
+                    this.ComputedHitpoints += DealtDamage * this.ComputedRecovery;
                     this.ComputedHitpoints = Mathf.Clamp(this.ComputedHitpoints, 0, Hitpoints);
 
                     if (Crit)
                     {
                         float Test;
-                        Test = (Damage);
+                        Test = (DealtDamage);
                         return Test.ToString("0") + "!";
                     }
 
-                    return Damage.ToString("0");
+                    return DealtDamage.ToString("0");
                 }
                 else
                 {
@@ -457,7 +457,7 @@ public class PlayerEntity : BaseEntity
             CheckItemPrices();
         }
     }
-    public void UseGlidedStone()
+    public void UseGlidedScope()
     {
         if (SceneManager.GetActiveScene().name != "StatScreen")
         {
