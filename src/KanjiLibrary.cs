@@ -92,9 +92,9 @@ public class KanjiLibrary : MonoBehaviour {
 		}
 	}
 
-	public void populateAllDB(TextAsset v, int i){
+	public void populateAllDB(TextAsset table, int level){
 		// first clear existing data
-		switch(i){
+		switch(level){
 		case 5:
 			DB5.Clear();
 			break;
@@ -111,10 +111,10 @@ public class KanjiLibrary : MonoBehaviour {
 			DB1.Clear();
 			break;
 		}
-		List<string> lines = new List<string>(v.text.Split('\n'));
+		List<string> lines = new List<string>(table.text.Split('\n'));
 		// Once 808 or more level-1 kanji have a saved score of 5 or more, the extra table is added
 		// to level 1.
-		if (i == 1 && GlobalData.PerStageScore ["JLPT1"] >= 808) {
+		if (level == 1 && GlobalData.PerStageScore ["JLPT1"] >= 808) {
 			lines.AddRange (JINMEIYOUDB.text.Split ('\n'));
 		}
 
@@ -123,11 +123,11 @@ public class KanjiLibrary : MonoBehaviour {
 
 			// Every line needs at least 3 tab-separated columns. A blank line, such as one after a
 			// trailing newline, has one column and throws here.
-			KanjiData tmp = new KanjiData (cols [0], cols [1], cols [2], i);
+			KanjiData tmp = new KanjiData (cols [0], cols [1], cols [2], level);
 			// The extended format reads up to cols[7], so such rows need 8 columns. Column 1 and
 			// column 2 are joined with "・" to form the combined reading.
 			if (cols.Length > 4) {
-				tmp = new KanjiData (cols [0], cols [1] + "・"+ cols [2], cols[3].Trim(), i);
+				tmp = new KanjiData (cols [0], cols [1] + "・"+ cols [2], cols[3].Trim(), level);
 				tmp.OnyomiReading = cols [1];
 				tmp.KunyomiReading = cols [2];
 				tmp.Concise = cols [3].Trim ();
@@ -184,7 +184,7 @@ public class KanjiLibrary : MonoBehaviour {
 				}
 			}
 
-			switch(i){
+			switch(level){
 			case 5:
 				DB5.Add (tmp);
 				break;
@@ -208,9 +208,9 @@ public class KanjiLibrary : MonoBehaviour {
 	/// An empty argument returns a random kanji from the current level. Otherwise it returns the
 	/// first entry whose Kanji matches, or null if none does. A level outside 1 to 5 returns null.
 	/// </summary>
-	public KanjiData GetKanji(string tmp = ""){
+	public KanjiData GetKanji(string kanji = ""){
 		KanjiData returnKanji = null;
-		if (tmp == string.Empty) {
+		if (kanji == string.Empty) {
 			switch(CurrentJLPT){
 			case 5:
 				returnKanji = DB5[Random.Range(0, DB5.Count)];
@@ -232,27 +232,27 @@ public class KanjiLibrary : MonoBehaviour {
 			switch(CurrentJLPT){
 			case 5:
 				returnKanji = DB5.Find (delegate(KanjiData u) {
-					return u.Kanji == tmp;
+					return u.Kanji == kanji;
 				});
 				break;
 			case 4:
 				returnKanji = DB4.Find (delegate(KanjiData u) {
-					return u.Kanji == tmp;
+					return u.Kanji == kanji;
 				});
 				break;
 			case 3:
 				returnKanji = DB3.Find (delegate(KanjiData u) {
-					return u.Kanji == tmp;
+					return u.Kanji == kanji;
 				});
 				break;
 			case 2:
 				returnKanji = DB2.Find (delegate(KanjiData u) {
-					return u.Kanji == tmp;
+					return u.Kanji == kanji;
 				});
 				break;
 			case 1:
 				returnKanji = DB1.Find (delegate(KanjiData u) {
-					return u.Kanji == tmp;
+					return u.Kanji == kanji;
 				});
 				break;
 			}

@@ -64,7 +64,7 @@ public class LearnedBox : MonoBehaviour {
 		UITextListInstance4.Clear ();
 		UITextListInstance5.Clear ();
 		KanjiList.text = "\n\r";
-		int KanjiCounter = 1;
+		int ReadingCounter = 1;
 		int numCounter = 1;
 		KanjiData thisKanjiData = null;
 		string[] SubMeanings = null;
@@ -100,7 +100,7 @@ public class LearnedBox : MonoBehaviour {
 			Masterscores.AddRange (GlobalData.KanjiScores.FindAll(u=>u.KLevel == levs));
 			foreach (KanjiScore KScore in Masterscores) {
 				thisKanjiData = null;
-				KanjiCounter = 1;
+				ReadingCounter = 1;
 				thisKanjiData = DBMaster.Find (u => u.Kanji == KScore.Kanji);
 				// lCounter numbers kanji within one level, while numCounter counts lines per chunk
 				// across levels.
@@ -141,7 +141,7 @@ public class LearnedBox : MonoBehaviour {
 						// At most three readings are shown. For example, with five readings,
 						// readings 1 and 2 get a trailing comma, the third ends the list and the
 						// rest are dropped.
-						if(KanjiCounter<3 && KanjiCounter<SubMeanings.Length){
+						if(ReadingCounter<3 && ReadingCounter<SubMeanings.Length){
 							if(GlobalData.isBlind==0){
 								KanjiString = KanjiString + KanjiLibrary.instance.ConvertToRomaji(sReading) + ", ";
 							}else{
@@ -155,7 +155,7 @@ public class LearnedBox : MonoBehaviour {
 							}
 							break;
 						}
-						KanjiCounter++;
+						ReadingCounter++;
 					}
 					KanjiString = KanjiString + "[-][/sub]";
 						// Every 99 kanji the text is flushed as one list entry, which keeps each

@@ -106,11 +106,11 @@ public class ReviewSheetMgt : MonoBehaviour
         {
             TempStr += (KD.Kanji + " : " + "[sub]");
             var RItemsCount = 1;
-            var ConjugationCount = KD.Reading.Split('・').Length;
+            var ReadingCount = KD.Reading.Split('・').Length;
             // Readings shown are capped at four, matching the battle reading FX.
-            if (ConjugationCount >= 4)
+            if (ReadingCount >= 4)
             {
-                ConjugationCount = 4;
+                ReadingCount = 4;
             }
 
             var STR_BreakList = new List<string>();
@@ -242,9 +242,9 @@ public class ReviewSheetMgt : MonoBehaviour
                 {
                     ConvRomaji = RItems;
                 }
-                // Stops after ConjugationCount readings, the last with no trailing comma. For
+                // Stops after ReadingCount readings, the last with no trailing comma. For
                 // "a・b・c" it gives "a, b, c".
-                if (RItemsCount == ConjugationCount)
+                if (RItemsCount == ReadingCount)
                 {
                     TempStr += ConvRomaji;
                     break;
