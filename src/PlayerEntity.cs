@@ -384,9 +384,7 @@ public class PlayerEntity : BaseEntity
 
                     if (Crit)
                     {
-                        float Test;
-                        Test = (DealtDamage);
-                        return Test.ToString("0") + "!";
+                        return DealtDamage.ToString("0") + "!";
                     }
 
                     return DealtDamage.ToString("0");

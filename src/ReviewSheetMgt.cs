@@ -64,7 +64,7 @@ public class ReviewSheetMgt : MonoBehaviour
         }
         // Once 90% of the level is learned, up to two unlearned kanji are forced in. For 100
         // kanji, that takes 90 learned.
-        if (CurKanjiCount >= (float)KanjiLibrary.instance.ActiveJLPT.Count * 0.9f)
+        if (CurKanjiCount >= KanjiLibrary.instance.ActiveJLPT.Count * 0.9f)
         {
             // Indexing RemainingKanji by char assumes each kanji is a single UTF-16 character.
             for (int i = 0; i < Mathf.Min(RemainingKanji.Length,2); i++)
@@ -230,10 +230,9 @@ public class ReviewSheetMgt : MonoBehaviour
 
             TempStr += " |[008888] ";
 
-            RItemsCount = 1;
             foreach (var RItems in KD.Reading.Split('・'))
             {
-                string ConvRomaji = RItems.Trim();
+                string ConvRomaji;
                 if (BattleScreenMgt.instance.isBlind==false)
                 {
                     ConvRomaji = KanjiLibrary.instance.ConvertToRomaji(RItems);

@@ -16,7 +16,7 @@ public class StageSelectMgt : MonoBehaviour {
 	/// </summary>
 	void Awake() {
 		if(Audio_Mgt.instance == null){
-			GameObject Temp = Instantiate(Resources.Load<GameObject>("Audio_Mgt")) as GameObject;
+			GameObject Temp = Instantiate(Resources.Load<GameObject>("Audio_Mgt"));
 			Temp.name = "Audio_Mgt";
 		}
 	}
